@@ -1,4 +1,6 @@
 using DMSkin;
+using IMClient.OA.form;
+using IMClient.OA.layout;
 using IMClient.OA.model;
 using IMClient.OA.tools;
 using Istrib.Sound;

@@ -15,7 +15,8 @@ using IMClient.Properties;
 using System.IO;
 using System.Drawing;
 using System.Drawing.Imaging;
-using Istrib.Sound.Utils;
+using IMClient.OA.form;
+using IMClient.OA.layout;
 
 namespace IMClient.OA.controls
 {
