@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using IMClient.OA.form;
@@ -89,6 +90,29 @@ namespace IMClient.Tests
             Login(userId, "123456");
             WaitFor(() => Open<Mainframe>() != null);
             return Open<Mainframe>();
+        }
+
+        /// <summary>A private member of a form, as its own event handlers reach it.</summary>
+        public static T Get<T>(object target, string field)
+        {
+            return (T)target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
+        }
+
+        public object Call(object target, string method, params object[] args)
+        {
+            return On(() => target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(target, args));
+        }
+
+        /// <summary>A double click on a contact or a group in the main window.</summary>
+        public TForm DoubleClick<TForm>(Mainframe mainframe, string name) where TForm : Form
+        {
+            On(() =>
+            {
+                TreeNode node = mainframe.contacts.Nodes.Cast<TreeNode>().SelectMany(n => n.Nodes.Cast<TreeNode>()).First(n => n.Text == name);
+                Call(mainframe, "contacts_NodeMouseDoubleClick", mainframe.contacts, new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 2, 0, 0));
+            });
+            WaitFor(() => Open<TForm>() != null);
+            return Open<TForm>();
         }
 
         public void CloseAll()
