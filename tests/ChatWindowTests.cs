@@ -30,10 +30,14 @@ namespace IMClient.Tests
         [Fact]
         public void DoubleClickOpensChatWithContactDetails()
         {
+            string avatar = System.AppDomain.CurrentDomain.BaseDirectory + "content/cache/avatar_1.png";
+            System.IO.File.Delete(avatar);
             Mainframe mainframe = ui.LoginToMainframe("zhangsan");
             ChatForm chat = ui.DoubleClick<ChatForm>(mainframe, "李四");
 
             Assert.Equal("与 李四 对话中", ui.On(() => chat.Text));
+            ui.WaitFor(() => UiFixture.Get<PictureBox>(chat, "photo").ImageLocation == avatar);
+            Assert.Contains("set avatar.src = file:///" + avatar, ui.Output.ToString());
             ui.WaitFor(() => Element(chat, "userName") == "李四");
             Assert.Equal("办公室", Element(chat, "deptName"));
             Assert.Equal("普通用户", Element(chat, "roleName"));
@@ -87,6 +91,30 @@ namespace IMClient.Tests
             Assert.Equal("第二条", lisi.Receive()[0]["c"].ToString());
             ui.Call(chat, "textarea_KeyDown", textarea, new KeyEventArgs(Keys.Enter));
             Assert.Empty(lisi.Receive());
+        }
+
+        [Fact]
+        public void WindowMaximisesRestoresFlashesAndCloses()
+        {
+            Mainframe mainframe = ui.LoginToMainframe("zhangsan");
+            ChatForm chat = ui.DoubleClick<ChatForm>(mainframe, "李四");
+            Size normal = ui.On(() => chat.Size);
+            Timer flash = UiFixture.Get<Timer>(chat, "timer1");
+
+            ui.Call(chat, "pictureBox1_Click", null, null);
+            Assert.Equal(Screen.PrimaryScreen.WorkingArea.Size, ui.On(() => chat.Size));
+            ui.Call(chat, "pictureBox1_Click", null, null);
+            Assert.Equal(normal, ui.On(() => chat.Size));
+            Assert.Contains("script: eval ('resizeFunc()');", ui.Output.ToString());
+
+            ui.Call(chat, "ChatForm_Activated", null, null);
+            Assert.False(ui.On(() => flash.Enabled));
+            ui.On(() => chat.flashWindow());
+            Assert.True(ui.On(() => flash.Enabled));
+
+            ui.Call(chat, "pictureBox4_Click", null, null);
+            Assert.True(ui.On(() => chat.IsDisposed));
+            Assert.NotSame(chat, ui.DoubleClick<ChatForm>(mainframe, "李四"));
         }
 
         [Fact]

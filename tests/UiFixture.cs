@@ -27,6 +27,9 @@ namespace IMClient.Tests
         public UiFixture()
         {
             Environment.SetEnvironmentVariable("MONO_BROWSER_ENGINE", "webkit");
+            // The program's folder ends in a separator, as when it runs on its own; xunit's domain leaves it off.
+            AppDomainSetup setup = (AppDomainSetup)typeof(AppDomain).GetProperty("SetupInformationNoCopy", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AppDomain.CurrentDomain);
+            setup.ApplicationBase = setup.ApplicationBase.TrimEnd('/') + "/";
             Console.SetOut(TextWriter.Synchronized(Output));
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
@@ -57,6 +60,12 @@ namespace IMClient.Tests
         public void On(Action action)
         {
             ui.Invoke(action);
+        }
+
+        /// <summary>Runs on the UI thread without waiting, for a handler that opens a modal dialog.</summary>
+        public void Post(Action action)
+        {
+            ui.BeginInvoke(action);
         }
 
         public void WaitFor(Func<bool> condition)
@@ -158,6 +167,13 @@ namespace IMClient.Tests
             using (WebResponse response = request.GetResponse())
             using (StreamReader reader = new StreamReader(response.GetResponseStream()))
                 return reader.ReadToEnd();
+        }
+
+        public byte[] Download(string sid)
+        {
+            WebClient client = new WebClient();
+            client.Headers.Add("Cookie", cookies.GetCookieHeader(new Uri(address)));
+            return client.DownloadData(address + "/attachmentController/downFile.action?id=" + sid);
         }
 
         public void Send(JObject msg)

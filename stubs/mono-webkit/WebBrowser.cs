@@ -50,10 +50,15 @@ namespace Mono.WebKit
 
         void Finish(string url)
         {
+            document = new Document(url);
+            Complete(url);
+        }
+
+        void Complete(string url)
+        {
             if (shutDown)
                 return;
             LoadStarted?.Invoke(this, new LoadStartedEventArgs(url, ""));
-            document = new Document(url);
             LoadCommited?.Invoke(this, new LoadCommitedEventArgs(url));
             LoadFinished?.Invoke(this, new LoadFinishedEventArgs(url));
         }
@@ -91,8 +96,13 @@ namespace Mono.WebKit
         public bool Forward() { throw new NotSupportedException(); }
         public void Home() { throw new NotSupportedException(); }
         public void Reload() { throw new NotSupportedException(); }
-        // WinForms refreshes a control when it is shown; nothing is drawn, so nothing to reload.
-        public void Reload(ReloadOption option) { }
+        // Mono's WinForms reloads a WebBrowser whenever it is shown, and drops its document until the
+        // load completes: finish at once, keeping the page as it is (nothing is fetched again).
+        public void Reload(ReloadOption option)
+        {
+            if (document != null)
+                Complete(Url);
+        }
         public void Stop() { }
         public void Go(int index) { throw new NotSupportedException(); }
         public void Go(int index, bool relative) { throw new NotSupportedException(); }

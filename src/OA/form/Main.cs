@@ -85,14 +85,13 @@ namespace IMClient.OA.form
         public static void StartCapture()
         {
             Rectangle bounds = Screen.PrimaryScreen.Bounds;
-            using (Bitmap bitmap = new Bitmap(bounds.Width, bounds.Height))
+            // 剪贴板持有这张图片，不释放
+            Bitmap bitmap = new Bitmap(bounds.Width, bounds.Height);
+            using (Graphics graphics = Graphics.FromImage(bitmap))
             {
-                using (Graphics graphics = Graphics.FromImage(bitmap))
-                {
-                    graphics.CopyFromScreen(bounds.Location, Point.Empty, bounds.Size);
-                }
-                Clipboard.SetImage(bitmap);
+                graphics.CopyFromScreen(bounds.Location, Point.Empty, bounds.Size);
             }
+            Clipboard.SetImage(bitmap);
         }
     }
 }
