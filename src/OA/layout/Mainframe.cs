@@ -77,14 +77,7 @@ namespace IMClient.OA.layout
 
         public static void OpenDlg(string userId, string userName)
         {
-            ChatForm form;
-            if (!dialogs.TryGetValue(userId, out form) || form.IsDisposed)
-            {
-                form = new ChatForm { userId = userId, userName = userName };
-                dialogs[userId] = form;
-                form.Show();
-            }
-            form.Activate();
+            Open(dialogs, userId, () => new ChatForm { userId = userId, userName = userName });
         }
 
         public static void CloseDlg(string userId)
@@ -94,19 +87,26 @@ namespace IMClient.OA.layout
 
         public static void OpenGDlg(string groupId, string groupName)
         {
-            GChatForm form;
-            if (!gdialogs.TryGetValue(groupId, out form) || form.IsDisposed)
-            {
-                form = new GChatForm { groupId = groupId, groupName = groupName };
-                gdialogs[groupId] = form;
-                form.Show();
-            }
-            form.Activate();
+            Open(gdialogs, groupId, () => new GChatForm { groupId = groupId, groupName = groupName });
         }
 
         public static void CloseGDlg(string groupId)
         {
             gdialogs.Remove(groupId);
+        }
+
+        /// <summary>
+        /// 每个联系人或群组只开一个窗口：已打开的激活，否则新建
+        /// </summary>
+        private static void Open<T>(Dictionary<string, T> open, string id, Func<T> create) where T : Form
+        {
+            T form;
+            if (!open.TryGetValue(id, out form) || form.IsDisposed)
+            {
+                open[id] = form = create();
+                form.Show();
+            }
+            form.Activate();
         }
 
         private void receive()
