@@ -228,7 +228,7 @@ namespace OfficeServer
                 string headers = Encoding.UTF8.GetString(body, start, headerEnd - start);
                 string disposition = headers.Split('\n').Select(h => h.Trim())
                     .FirstOrDefault(h => h.StartsWith("Content-Disposition:", StringComparison.OrdinalIgnoreCase));
-                string fileName = disposition == null ? null : FileNameOf(disposition);
+                string fileName = disposition == null ? null : HeaderParam(disposition, "filename");
                 if (!string.IsNullOrEmpty(fileName))
                 {
                     var data = new byte[end - (headerEnd + 4)];
@@ -320,22 +320,6 @@ namespace OfficeServer
                 if (m.Groups[1].Value.Equals(name, StringComparison.OrdinalIgnoreCase))
                     return m.Groups[2].Success ? m.Groups[2].Value.Replace("\\\"", "\"") : m.Groups[3].Value.Trim();
             return null;
-        }
-
-        // File name from a part's Content-Disposition; honours filename* (RFC 5987) and =?utf-8?B?..?= forms.
-        static string FileNameOf(string disposition)
-        {
-            string star = HeaderParam(disposition, "filename*");
-            if (star != null && star.IndexOf("''", StringComparison.Ordinal) >= 0)
-                return Uri.UnescapeDataString(star.Substring(star.IndexOf("''", StringComparison.Ordinal) + 2));
-            string name = HeaderParam(disposition, "filename");
-            if (name != null && name.StartsWith("=?", StringComparison.Ordinal) && name.EndsWith("?=", StringComparison.Ordinal))
-            {
-                var p = name.Substring(2, name.Length - 4).Split('?');
-                if (p.Length == 3 && p[1].Equals("B", StringComparison.OrdinalIgnoreCase))
-                    return Encoding.GetEncoding(p[0]).GetString(Convert.FromBase64String(p[2]));
-            }
-            return name;
         }
 
         static int IndexOf(byte[] hay, byte[] needle, int start)
