@@ -81,6 +81,12 @@ namespace IMClient.Tests
             lisi.Send(new JObject { ["grp"] = "1", ["c"] = "李四在群里" });
             ui.WaitFor(() => ui.Output.ToString().Contains(WebUtility.HtmlEncode("李四在群里") + "</span>\",\"" + WebUtility.HtmlEncode("李四") + "&nbsp;"));
 
+            ui.Call(group, "IM_Record");
+            ui.Call(group, "IM_Finish", 2);
+            JObject voice = ReceiveOne(lisi);
+            Assert.Equal("1", voice["grp"].ToString());
+            Assert.Matches(@"^\[#VOICE:\d+_record_tmp.mp3:2:\d+\]$", voice["c"].ToString());
+
             ui.Call(group, "IM_OpenDialog", "wangwu", "王五");
             Assert.Equal("与 王五 对话中", ui.Open<ChatForm>().Text);
         }

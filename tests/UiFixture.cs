@@ -152,6 +152,7 @@ namespace IMClient.Tests
         {
             this.address = address;
             Request("/login", "application/x-www-form-urlencoded", "userId=" + userId + "&password=123456");
+            Receive();
         }
 
         public string Request(string path, string contentType = null, string body = null)
