@@ -3,12 +3,11 @@
 // Mono's System.Windows.Forms.WebBrowser asks Mono.WebBrowser.Manager for an
 // engine; with MONO_BROWSER_ENGINE=webkit it loads the assembly "mono-webkit"
 // (by partial name, from the program's folder) and creates
-// Mono.WebKit.WebBrowser. This one renders nothing: a navigation records and
-// prints its URL and then reports the load as finished, so DocumentCompleted
+// Mono.WebKit.WebBrowser. This one renders nothing: a navigation prints its
+// URL, which the new document keeps, and then reports the load as finished, so DocumentCompleted
 // fires; the document (Dom.cs) keeps element text and attributes and prints
 // scripts it is asked to run.
 using System;
-using System.Collections.Generic;
 using System.Windows.Forms;
 using Mono.WebBrowser;
 using Mono.WebBrowser.DOM;
@@ -17,12 +16,6 @@ namespace Mono.WebKit
 {
     public class WebBrowser : IWebBrowser, INavigation
     {
-        /// <summary>Every URL navigated to, by any instance, in order.</summary>
-        public static readonly List<string> Navigated = new List<string>();
-
-        /// <summary>The URL of this instance's last navigation.</summary>
-        public string Url { get; private set; }
-
         Control control;   // the WinForms WebBrowser this engine draws into
         Document document;
         bool shutDown;
@@ -33,12 +26,10 @@ namespace Mono.WebKit
             Console.Out.Flush();
         }
 
-        // Navigation: record, print, then finish the load on the control's UI
+        // Navigation: print, then finish the load on the control's UI
         // thread, after Navigate has returned, as a real engine would.
         public void Go(string url)
         {
-            lock (Navigated) Navigated.Add(url);
-            Url = url;
             Print("navigate: " + url);
             if (control != null)
                 control.BeginInvoke((Action)(() => Finish(url)));
@@ -101,7 +92,7 @@ namespace Mono.WebKit
         public void Reload(ReloadOption option)
         {
             if (document != null)
-                Complete(Url);
+                Complete(document.Url);
         }
         public void Stop() { }
         public void Go(int index) { throw new NotSupportedException(); }

@@ -9,7 +9,7 @@ namespace IMClient.OA.form
     /// </summary>
     public class BrowserForm : Form
     {
-        public WebBrowser browser = new WebBrowser { Dock = DockStyle.Fill };
+        private WebBrowser browser = new WebBrowser { Dock = DockStyle.Fill };
 
         public BrowserForm(String title, String location, int width, int height)
         {
