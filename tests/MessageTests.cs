@@ -102,11 +102,11 @@ namespace IMClient.Tests
 
             ui.Post(() => ui.Call(chat, "dmLabel1_Click", null, null));
             OpenFileDialog dialog = UiFixture.Get<OpenFileDialog>(chat, "openFileDialog");
-            Button open = (Button)typeof(FileDialog).GetField("openSaveButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(dialog);
+            Button open = UiFixture.Get<Button>(dialog, "openSaveButton");
             ui.WaitFor(() => open.Visible);
             ui.On(() =>
             {
-                ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(dialog)).Text = path;
+                UiFixture.Get<ComboBox>(dialog, "fileNameComboBox").Text = path;
                 open.PerformClick();
             });
 

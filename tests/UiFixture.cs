@@ -101,10 +101,12 @@ namespace IMClient.Tests
             return Open<Mainframe>();
         }
 
-        /// <summary>A private member of a form, as its own event handlers reach it.</summary>
+        /// <summary>A private member of a form (or of a class it derives from), as its own code reaches it.</summary>
         public static T Get<T>(object target, string field)
         {
-            return (T)target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
+            Type type = target.GetType();
+            while (type.GetField(field, BindingFlags.NonPublic | BindingFlags.Instance) == null) type = type.BaseType;
+            return (T)type.GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
         }
 
         public object Call(object target, string method, params object[] args)
