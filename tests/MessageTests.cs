@@ -96,12 +96,14 @@ namespace IMClient.Tests
         {
             ChatForm chat = OpenChat("李四");
             Peer lisi = new Peer(ui.Address, "lisi");
-            string path = Path.Combine(Path.GetTempPath(), "报告.bin");
+            string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+            string path = Path.Combine(folder, "报告.bin");
             byte[] data = Enumerable.Range(0, 102400).Select(i => (byte)i).ToArray();
             File.WriteAllBytes(path, data);
 
-            ui.Post(() => ui.Call(chat, "dmLabel1_Click", null, null));
             OpenFileDialog dialog = UiFixture.Get<OpenFileDialog>(chat, "openFileDialog");
+            ui.On(() => dialog.InitialDirectory = folder);
+            ui.Post(() => ui.Call(chat, "dmLabel1_Click", null, null));
             Button open = UiFixture.Get<Button>(dialog, "openSaveButton");
             ui.WaitFor(() => open.Visible);
             ui.On(() =>
