@@ -66,6 +66,7 @@ namespace IMClient.Tests
             Assert.Equal(!wasBold, font.Bold);
             Assert.Equal(14, font.Size);
             Assert.Equal("14", ui.On(() => UiFixture.Get<ComboBox>(group, "fontSize").Text));
+            Assert.Equal(255, ui.On(() => UiFixture.Get<RichTextBox>(group, "textarea").ForeColor.A));
         }
 
         [Fact]

@@ -398,7 +398,7 @@ namespace IMClient.OA.controls
                 color = "0";
             }
 
-            textarea.ForeColor = Color.FromArgb(int.Parse(color));
+            textarea.ForeColor = Color.FromArgb(255, Color.FromArgb(int.Parse(color)));
 
             SysProps.put("isBold", isBold);
             SysProps.put("isItalic", isItalic);
