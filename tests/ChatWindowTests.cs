@@ -67,6 +67,7 @@ namespace IMClient.Tests
             Assert.Equal(14, font.Size);
             Assert.Equal("14", ui.On(() => UiFixture.Get<ComboBox>(group, "fontSize").Text));
             Assert.Equal(255, ui.On(() => UiFixture.Get<RichTextBox>(group, "textarea").ForeColor.A));
+            Assert.Equal("14", Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\JALRIREX").GetValue("fs"));
         }
 
         [Fact]

@@ -53,16 +53,18 @@ namespace IMClient.OA.tools
         private static String GetRegistData(String name)
         {
             String registData;
-            Microsoft.Win32.RegistryKey HKML = Microsoft.Win32.Registry.LocalMachine;
-            // Opening SOFTWARE under LocalMachine for writing needs rights to that hive; without
-            // them this throws, and every read goes through here.
-            Microsoft.Win32.RegistryKey softRegistryKey = HKML.OpenSubKey("SOFTWARE", true);
+            // The settings are the user's own: SOFTWARE under CurrentUser can be opened for writing
+            // without administrator rights, and every read goes through here.
+            Microsoft.Win32.RegistryKey HKCU = Microsoft.Win32.Registry.CurrentUser;
+            Microsoft.Win32.RegistryKey softRegistryKey = HKCU.OpenSubKey("SOFTWARE", true);
             // CreateSubKey opens the key if it already exists, so calling it on each read does not
             // fail and ensures the open below finds the key.
-            softRegistryKey.CreateSubKey("JALRIREX");
+            softRegistryKey.CreateSubKey("JALRIREX").Close();
             Microsoft.Win32.RegistryKey softColorRegistryKey = softRegistryKey.OpenSubKey("JALRIREX", true);
             // A missing value yields the default "", never null, so ToString cannot fail here.
             registData = softColorRegistryKey.GetValue(name, "").ToString();
+            softColorRegistryKey.Close();
+            softRegistryKey.Close();
             return registData;
 
         }
@@ -70,10 +72,12 @@ namespace IMClient.OA.tools
 
         private static void WriteRegedit(String name, String tovalue) //写入
         {
-            Microsoft.Win32.RegistryKey HKML = Microsoft.Win32.Registry.LocalMachine;
-            Microsoft.Win32.RegistryKey softRegistryKey = HKML.OpenSubKey("SOFTWARE", true);
+            Microsoft.Win32.RegistryKey HKCU = Microsoft.Win32.Registry.CurrentUser;
+            Microsoft.Win32.RegistryKey softRegistryKey = HKCU.OpenSubKey("SOFTWARE", true);
             Microsoft.Win32.RegistryKey temp = softRegistryKey.CreateSubKey("JALRIREX");
             temp.SetValue(name, tovalue);
+            temp.Close();
+            softRegistryKey.Close();
 
         }
 
