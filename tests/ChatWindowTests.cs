@@ -93,6 +93,9 @@ namespace IMClient.Tests
             Assert.Equal("第二条", lisi.Receive()[0]["c"].ToString());
             ui.Call(chat, "textarea_KeyDown", textarea, new KeyEventArgs(Keys.Enter));
             Assert.Empty(lisi.Receive());
+            ui.On(() => textarea.Text = "第三条");
+            ui.Call(chat, "textarea_KeyDown", textarea, new KeyEventArgs(Keys.Enter | Keys.Control));
+            Assert.Empty(lisi.Receive());
         }
 
         [Fact]

@@ -41,6 +41,17 @@ namespace IMClient.Tests
             return (JObject)received[0];
         }
 
+        /// <summary>A voice finished while the server answers uploads with an error: its bubble says it failed.</summary>
+        private void VoiceUploadFails(object form, Action record)
+        {
+            int failed = Regex.Matches(ui.Output.ToString(), "\",\"发送失败\"\\)").Count;
+            Main.address = ui.Address + "/offline";
+            record();
+            ui.Call(form, "IM_Finish", 1);
+            ui.WaitFor(() => Regex.Matches(ui.Output.ToString(), "\",\"发送失败\"\\)").Count > failed);
+            Main.address = ui.Address;
+        }
+
         [Fact]
         public void TextReachesTheOtherSideAndIncomingTextIsRendered()
         {
@@ -85,7 +96,25 @@ namespace IMClient.Tests
             ui.Call(group, "IM_Finish", 2);
             JObject voice = ReceiveOne(lisi);
             Assert.Equal("1", voice["grp"].ToString());
-            Assert.Matches(@"^\[#VOICE:\d+_record_tmp.mp3:2:\d+\]$", voice["c"].ToString());
+            Match sound = Regex.Match(voice["c"].ToString(), @"^\[#VOICE:(\d+_record_tmp.mp3):2:(\d+)\]$");
+            Assert.True(sound.Success);
+            string cached = cache + sound.Groups[1].Value;
+            ui.WaitFor(() => File.Exists(cached));
+            File.Delete(cached);
+            ui.Call(group, "IM_PlaySound", sound.Groups[2].Value, "语音/" + sound.Groups[1].Value);
+            Assert.Equal(lisi.Download(sound.Groups[2].Value), File.ReadAllBytes(cached));
+            VoiceUploadFails(group, () => ui.Call(group, "IM_Record"));
+
+            string seed = AppDomain.CurrentDomain.BaseDirectory + "seed.json";
+            JObject picture = JObject.Parse(new FileUpload().Upload_Request(ui.Address + "/messageAttachServlet/upload.action", seed, "pic.png"));
+            ui.Call(group, "IM_DownloadImage", picture["sid"].ToString(), "图/" + picture["attachName"]);
+            ui.WaitFor(() => ui.Output.ToString().Contains("ShowPic(\"" + picture["sid"] + "\",\"" + picture["attachName"] + "\")"));
+            Assert.Equal(File.ReadAllBytes(seed), File.ReadAllBytes(cache + picture["attachName"]));
+
+            ui.Call(group, "enter1_Click", null, null);
+            ui.On(() => UiFixture.Get<RichTextBox>(group, "textarea").Text = "换行");
+            ui.Call(group, "textarea_KeyDown", null, new KeyEventArgs(Keys.Enter | Keys.Control));
+            Assert.Empty(lisi.Receive());
 
             ui.Call(group, "IM_OpenDialog", "wangwu", "王五");
             Assert.Equal("与 王五 对话中", ui.Open<ChatForm>().Text);
@@ -143,6 +172,10 @@ namespace IMClient.Tests
             File.Delete(cached);
             ui.Call(chat, "IM_PlaySound", voice.Groups[2].Value, voice.Groups[1].Value);
             Assert.Equal(lisi.Download(voice.Groups[2].Value), File.ReadAllBytes(cached));
+            File.Delete(cached);
+            ui.Call(chat, "IM_PlaySound", voice.Groups[2].Value, "语音/" + voice.Groups[1].Value);
+            Assert.Equal(lisi.Download(voice.Groups[2].Value), File.ReadAllBytes(cached));
+            VoiceUploadFails(chat, () => ui.Call(chat, "dmLabel4_Click", null, null));
         }
 
         [Fact]
@@ -159,6 +192,10 @@ namespace IMClient.Tests
 
             ui.Call(chat, "IM_DownloadImage", sid, name);
             ui.WaitFor(() => ui.Output.ToString().Contains("ShowPic(\"" + sid + "\",\"" + name + "\")"));
+            Assert.Equal(File.ReadAllBytes(picture), File.ReadAllBytes(cache + name));
+            File.Delete(cache + name);
+            ui.Call(chat, "IM_DownloadImage", sid, "图/" + name);
+            ui.WaitFor(() => Regex.Matches(ui.Output.ToString(), Regex.Escape("ShowPic(\"" + sid + "\",\"" + name + "\")")).Count == 2);
             Assert.Equal(File.ReadAllBytes(picture), File.ReadAllBytes(cache + name));
         }
 

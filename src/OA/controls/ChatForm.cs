@@ -49,6 +49,7 @@ namespace IMClient.OA.controls
 
         public void IM_PlaySound(string sid, string voiceName)
         {
+            voiceName = Path.GetFileName(voiceName.Replace("\"", ""));
             if (!File.Exists(recordSoundFileFolder + voiceName))
             {
                 HttpClient httpClient = new HttpClient(Main.address + "/attachmentController/downFile.action?id=" + sid, HttpClient.getHttpClientContext());
@@ -150,6 +151,7 @@ namespace IMClient.OA.controls
             }
             catch (Exception ex)
             {
+                Mainframe.formRegisterCollection.Remove(guid);
                 Dispose();
                 return;
             }
@@ -339,7 +341,7 @@ namespace IMClient.OA.controls
 
             if ("1".Equals(enter))
             {
-                if (e.KeyCode == Keys.Enter && !"".Equals(textarea.Text.Trim()))
+                if (e.KeyCode == Keys.Enter && e.Modifiers.CompareTo(Keys.Control) != 0 && !"".Equals(textarea.Text.Trim()))
                 {
                     e.Handled = true;
                     sendMsg();
@@ -407,6 +409,7 @@ namespace IMClient.OA.controls
 
         public void IM_DownloadImage(string sid, string attachName)
         {
+            attachName = Path.GetFileName(attachName);
             if (!File.Exists(recordSoundFileFolder + attachName))
             {
                 Thread thread = new Thread(() =>
@@ -505,6 +508,7 @@ namespace IMClient.OA.controls
                 else
                 {
                     sb.Append(textarea.SelectedText);
+                    sbClone.Append(textarea.SelectedText);
                     sbView.Append(HttpUtility.HtmlEncode(textarea.SelectedText));
                 }
             }
@@ -512,24 +516,32 @@ namespace IMClient.OA.controls
             textarea.Clear();
 
             msgModel.c = sb.ToString();
-            msgModel.time = DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss");
+            msgModel.time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+            msgClone.time = msgModel.time;
 
             browser.Document.InvokeScript("renderMyMsg", new object[] { formatMsgContent(sbView.ToString()), msgModel.time });
             if (imageList.Count != 0)
             {
                 Thread thread = new Thread(() =>
                           {
-                              foreach (string inGuid in imageList)
+                              try
                               {
-                                  FileUpload fileUpload = new FileUpload();
-                                  String rspson = fileUpload.Upload_Request(Main.address + @"/messageAttachServlet/upload.action", recordSoundFileFolder + inGuid + ".jpg", inGuid + ".jpg");
-                                  JObject o = (JObject)JsonConvert.DeserializeObject(rspson);
-                                  sbClone.Replace("[#IMG:" + inGuid + "]", "[#IMG:" + o["attachName"] + ":" + o["sid"] + "]");
-                                  File.Copy(recordSoundFileFolder + inGuid + ".jpg", recordSoundFileFolder + o["attachName"]);
-                                  File.Delete(recordSoundFileFolder + inGuid + ".jpg");
+                                  foreach (string inGuid in imageList)
+                                  {
+                                      FileUpload fileUpload = new FileUpload();
+                                      String rspson = fileUpload.Upload_Request(Main.address + @"/messageAttachServlet/upload.action", recordSoundFileFolder + inGuid + ".jpg", inGuid + ".jpg");
+                                      JObject o = (JObject)JsonConvert.DeserializeObject(rspson);
+                                      sbClone.Replace("[#IMG:" + inGuid + "]", "[#IMG:" + o["attachName"] + ":" + o["sid"] + "]");
+                                      File.Copy(recordSoundFileFolder + inGuid + ".jpg", recordSoundFileFolder + o["attachName"]);
+                                      File.Delete(recordSoundFileFolder + inGuid + ".jpg");
+                                  }
+                                  msgClone.c = sbClone.ToString();
+                                  Mainframe.sendMsg(msgClone);
                               }
-                              msgClone.c = sbClone.ToString();
-                              Mainframe.sendMsg(msgClone);
+                              catch (Exception ex)
+                              {
+                                  MessageBox.Show("发送图片错误：" + ex.Message);
+                              }
                           });
                 thread.Start();
             }
@@ -682,7 +694,7 @@ namespace IMClient.OA.controls
             if (m.Msg == WM_NCHITTEST)
             {
                 //产生了鼠标移动消息  
-                Point vPoint = new Point((int)m.LParam & 0xFFFF, (int)m.LParam >> 16 & 0xFFFF);
+                Point vPoint = new Point((short)((int)m.LParam & 0xFFFF), (short)((int)m.LParam >> 16 & 0xFFFF));
                 vPoint = PointToClient(vPoint);
 
                 if (this.WindowState != FormWindowState.Maximized)
@@ -851,13 +863,20 @@ namespace IMClient.OA.controls
 
                 Thread thread = new Thread(() =>
                 {
-                    FileInfo fileInfo = new FileInfo(recordSoundFile);
-                    FileUpload fileUpload = new FileUpload();
-                    fileUpload.UploadEvent += new EventHandler<UploadEventArgs>(voiceUpload_UploadEvent);
-                    fileUpload.Params.Add("id", guid);
-                    fileUpload.Params.Add("sec", sec + "");
-                    fileUpload.UploadFinishEvent += new EventHandler<UploadFinishEventArgs>(voiceUpload_UploadFinishEvent);
-                    fileUpload.Upload_Request(Main.address + @"/messageAttachServlet/upload.action", recordSoundFile, "record_tmp.mp3");
+                    try
+                    {
+                        FileInfo fileInfo = new FileInfo(recordSoundFile);
+                        FileUpload fileUpload = new FileUpload();
+                        fileUpload.UploadEvent += new EventHandler<UploadEventArgs>(voiceUpload_UploadEvent);
+                        fileUpload.Params.Add("id", guid);
+                        fileUpload.Params.Add("sec", sec + "");
+                        fileUpload.UploadFinishEvent += new EventHandler<UploadFinishEventArgs>(voiceUpload_UploadFinishEvent);
+                        fileUpload.Upload_Request(Main.address + @"/messageAttachServlet/upload.action", recordSoundFile, "record_tmp.mp3");
+                    }
+                    catch (Exception)
+                    {
+                        ChangeFileUploadProgress(guid, "发送失败");
+                    }
                 });
 
                 thread.Start();
@@ -932,14 +951,21 @@ namespace IMClient.OA.controls
                
                 Thread thread = new Thread(() =>
                 {
-                    FileUpload fileUpload = new FileUpload();
-                    fileUpload.UploadEvent += new EventHandler<UploadEventArgs>(fileUpload_UploadEvent);
-                    fileUpload.Params.Add("id", guid);
-                    fileUpload.Params.Add("name", saveName[saveName.Length - 1]);
-                    fileUpload.Params.Add("length", FileUtility.CountSize(fileInfo.Length));
-                    fileUpload.UploadFinishEvent += new EventHandler<UploadFinishEventArgs>(fileUpload_UploadFinishEvent);
+                    try
+                    {
+                        FileUpload fileUpload = new FileUpload();
+                        fileUpload.UploadEvent += new EventHandler<UploadEventArgs>(fileUpload_UploadEvent);
+                        fileUpload.Params.Add("id", guid);
+                        fileUpload.Params.Add("name", saveName[saveName.Length - 1]);
+                        fileUpload.Params.Add("length", FileUtility.CountSize(fileInfo.Length));
+                        fileUpload.UploadFinishEvent += new EventHandler<UploadFinishEventArgs>(fileUpload_UploadFinishEvent);
 
-                    fileUpload.Upload_Request(Main.address + @"/messageAttachServlet/upload.action", openFileDialog.FileName, saveName[saveName.Length - 1]);
+                        fileUpload.Upload_Request(Main.address + @"/messageAttachServlet/upload.action", openFileDialog.FileName, saveName[saveName.Length - 1]);
+                    }
+                    catch (Exception)
+                    {
+                        ChangeFileUploadProgress(guid, "发送失败");
+                    }
                 });
 
                 thread.Start();

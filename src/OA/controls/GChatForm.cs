@@ -40,6 +40,7 @@ namespace IMClient.OA.controls
         /// <param name="voiceName"></param>
         public void IM_PlaySound(string sid, string voiceName)
         {
+            voiceName = Path.GetFileName(voiceName.Replace("\"", ""));
             if (!File.Exists(recordSoundFileFolder + voiceName))
             {
                 HttpClient httpClient = new HttpClient(Main.address
@@ -121,6 +122,7 @@ namespace IMClient.OA.controls
         /// <param name="sid"></param>
         public void IM_DownloadImage(string sid, string attachName)
         {
+            attachName = Path.GetFileName(attachName);
             // 下载
             if (!File.Exists(recordSoundFileFolder + attachName))
             {
@@ -229,7 +231,7 @@ namespace IMClient.OA.controls
             string enter = SysProps.get("enter");
             if ("1".Equals(enter))
             {
-                if (e.KeyCode == Keys.Enter && !"".Equals(textarea.Text.Trim()))
+                if (e.KeyCode == Keys.Enter && e.Modifiers.CompareTo(Keys.Control) != 0 && !"".Equals(textarea.Text.Trim()))
                 {
                     e.Handled = true;//关键代码，避免回车时出现换行
                     sendMsg();
@@ -301,11 +303,13 @@ namespace IMClient.OA.controls
                     {
                         sb.Append(System.Net.WebUtility.HtmlEncode(textarea.SelectedText));
                         sbText.Append(textarea.SelectedText);
+                        sbClone.Append(textarea.SelectedText);
                     }
                 }
                 textarea.Clear();
                 msg.c = sbText.ToString();
-                msg.time = DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss");
+                msg.time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+                msgClone.time = msg.time;
 
                 // 渲染自己的消息
                 browser.Document.InvokeScript("renderMyMsg", new object[] { renderMsgContent(sb.ToString()), msg.time });
@@ -316,20 +320,27 @@ namespace IMClient.OA.controls
                     // 启动一个线程上传完所有图片后发送消息
                     System.Threading.Thread tmp = new System.Threading.Thread(() =>
                     {
-                        foreach (string imgId in imageList)
+                        try
                         {
-                            FileUpload fileUpload = new FileUpload();
-                            string resS = fileUpload.Upload_Request(Main.address
-                                + "/messageAttachServlet/upload.action", recordSoundFileFolder + imgId + ".jpg", imgId + ".jpg");
-                            JObject resJ = (JObject)JsonConvert.DeserializeObject(resS);
-                            sbClone.Replace("[#IMG:" + imgId + "]", "[#IMG:" + resJ["attachName"] + ":" + resJ["sid"] + "]");
-                            //把文件复制到缓存
-                            System.IO.File.Copy(recordSoundFileFolder
-                               + imgId + ".jpg", recordSoundFileFolder + resJ["attachName"]);
-                            System.IO.File.Delete(recordSoundFileFolder + imgId + ".jpg");
+                            foreach (string imgId in imageList)
+                            {
+                                FileUpload fileUpload = new FileUpload();
+                                string resS = fileUpload.Upload_Request(Main.address
+                                    + "/messageAttachServlet/upload.action", recordSoundFileFolder + imgId + ".jpg", imgId + ".jpg");
+                                JObject resJ = (JObject)JsonConvert.DeserializeObject(resS);
+                                sbClone.Replace("[#IMG:" + imgId + "]", "[#IMG:" + resJ["attachName"] + ":" + resJ["sid"] + "]");
+                                //把文件复制到缓存
+                                System.IO.File.Copy(recordSoundFileFolder
+                                   + imgId + ".jpg", recordSoundFileFolder + resJ["attachName"]);
+                                System.IO.File.Delete(recordSoundFileFolder + imgId + ".jpg");
+                            }
+                            msgClone.c = sbClone.ToString();
+                            Mainframe.sendMsg(msgClone);
                         }
-                        msgClone.c = sbClone.ToString();
-                        Mainframe.sendMsg(msgClone);
+                        catch (Exception ex)
+                        {
+                            MessageBox.Show("发送图片错误：" + ex.Message);
+                        }
                     });
                     tmp.Start();
                 }
@@ -568,7 +579,7 @@ namespace IMClient.OA.controls
             base.WndProc(ref m);
             if (m.Msg == WM_NCHITTEST)
             {
-                Point mpoint = new Point((int)m.LParam & 0xffff, (int)m.LParam >> 0x10 & 0xffff);
+                Point mpoint = new Point((short)((int)m.LParam & 0xffff), (short)((int)m.LParam >> 0x10 & 0xffff));
                 mpoint = this.PointToClient(mpoint);
                 if (WindowState != FormWindowState.Maximized)
                 {
@@ -729,14 +740,21 @@ namespace IMClient.OA.controls
 
                 System.Threading.Thread tmpThread = new System.Threading.Thread(() =>
                 {
-                    FileInfo fileInfo = new FileInfo(recordSoundFile);
-                    FileUpload voiceUpload = new FileUpload();
-                    voiceUpload.UploadEvent += new EventHandler<UploadEventArgs>(voiceUpload_UploadEvent);
-                    voiceUpload.Params.Add("id", guid);
-                    voiceUpload.Params.Add("sec", sec + "");
-                    voiceUpload.UploadFinishEvent += new EventHandler<UploadFinishEventArgs>(voiceUpload_UploadFinishEvent);
-                    voiceUpload.Upload_Request(Main.address + "/messageAttachServlet/upload.action",
-                    recordSoundFile, "record_tmp.mp3");
+                    try
+                    {
+                        FileInfo fileInfo = new FileInfo(recordSoundFile);
+                        FileUpload voiceUpload = new FileUpload();
+                        voiceUpload.UploadEvent += new EventHandler<UploadEventArgs>(voiceUpload_UploadEvent);
+                        voiceUpload.Params.Add("id", guid);
+                        voiceUpload.Params.Add("sec", sec + "");
+                        voiceUpload.UploadFinishEvent += new EventHandler<UploadFinishEventArgs>(voiceUpload_UploadFinishEvent);
+                        voiceUpload.Upload_Request(Main.address + "/messageAttachServlet/upload.action",
+                        recordSoundFile, "record_tmp.mp3");
+                    }
+                    catch (Exception)
+                    {
+                        ChangeFileUploadProgress(guid, "发送失败");
+                    }
                 });
                 tmpThread.Start();
             }
@@ -862,14 +880,21 @@ namespace IMClient.OA.controls
                 // 上传文件
                 System.Threading.Thread tmpThread = new System.Threading.Thread(() =>
                 {
-                    FileUpload fileUpload = new FileUpload();
-                    fileUpload.UploadEvent += new EventHandler<UploadEventArgs>(fileUpload_UploadEvent);
-                    fileUpload.Params.Add("id", guid);
-                    fileUpload.Params.Add("name", saveName[saveName.Length - 1]);
-                    fileUpload.Params.Add("length", FileUtility.CountSize(fileInfo.Length));
-                    fileUpload.UploadFinishEvent += new EventHandler<UploadFinishEventArgs>(fileUpload_UploadFinishEvent);
-                    fileUpload.Upload_Request(Main.address + "/messageAttachServlet/upload.action",
-                    openFileDialog.FileName, saveName[saveName.Length - 1].ToString());
+                    try
+                    {
+                        FileUpload fileUpload = new FileUpload();
+                        fileUpload.UploadEvent += new EventHandler<UploadEventArgs>(fileUpload_UploadEvent);
+                        fileUpload.Params.Add("id", guid);
+                        fileUpload.Params.Add("name", saveName[saveName.Length - 1]);
+                        fileUpload.Params.Add("length", FileUtility.CountSize(fileInfo.Length));
+                        fileUpload.UploadFinishEvent += new EventHandler<UploadFinishEventArgs>(fileUpload_UploadFinishEvent);
+                        fileUpload.Upload_Request(Main.address + "/messageAttachServlet/upload.action",
+                        openFileDialog.FileName, saveName[saveName.Length - 1].ToString());
+                    }
+                    catch (Exception)
+                    {
+                        ChangeFileUploadProgress(guid, "发送失败");
+                    }
                 });
                 tmpThread.Start();
             }
