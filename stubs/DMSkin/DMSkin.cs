@@ -6,7 +6,7 @@ using System.Windows.Forms;
 
 namespace DMSkin.Controls
 {
-    public enum DMLabelKey { clock_o, envelope_o, folder_open, microphone, users, 吝可 }
+    public enum DMLabelKey { clock_o, envelope_o, folder_open, microphone, users }
 
     public class DMButton : Button
     {

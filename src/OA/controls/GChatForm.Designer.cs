@@ -78,7 +78,7 @@ namespace IMClient.OA.controls
             this.dmLabel1.Cursor = System.Windows.Forms.Cursors.Hand;
             this.dmLabel1.DM_Color = System.Drawing.Color.White;
             this.dmLabel1.DM_Font_Size = 18F;
-            this.dmLabel1.DM_Key = DMSkin.Controls.DMLabelKey.吝可;
+            this.dmLabel1.DM_Key = DMSkin.Controls.DMLabelKey.folder_open;
             this.dmLabel1.DM_Text = "\uF07C";
             this.dmLabel1.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(0)))), ((int)(((byte)(0)))), ((int)(((byte)(1)))));
             this.dmLabel1.Location = new System.Drawing.Point(12, 38);
