@@ -59,11 +59,11 @@ namespace IMClient.Tests
             Peer lisi = new Peer(ui.Address, "lisi");
             RichTextBox textarea = UiFixture.Get<RichTextBox>(chat, "textarea");
 
-            ui.Call(chat, "button1_Click", null, null);
+            ui.Call(chat, "dmButton2_Click", null, null);
             Assert.Empty(lisi.Receive());
 
             ui.On(() => textarea.Text = "你好李四");
-            ui.Call(chat, "button1_Click", null, null);
+            ui.Call(chat, "dmButton2_Click", null, null);
             JObject sent = ReceiveOne(lisi);
             Assert.Equal("你好李四", sent["c"].ToString());
             Assert.Equal("zhangsan", sent["from"].ToString());
@@ -205,7 +205,7 @@ namespace IMClient.Tests
             ChatForm chat = OpenChat("李四");
             ui.On(() => Clipboard.Clear());
 
-            ui.Call(chat, "pictureBox2_Click_2", null, null);
+            ui.Call(chat, "cutBtn_Click", null, null);
             Assert.True(ui.On(() => Clipboard.ContainsImage()));
         }
     }

@@ -131,7 +131,7 @@ namespace IMClient.OA.controls
             this.dmButton2.TabIndex = 27;
             this.dmButton2.Text = "发送";
             this.dmButton2.UseVisualStyleBackColor = false;
-            this.dmButton2.Click += new System.EventHandler(this.button1_Click);
+            this.dmButton2.Click += new System.EventHandler(this.dmButton2_Click);
             // 
             // panel2
             // 
@@ -533,7 +533,7 @@ namespace IMClient.OA.controls
             this.cutBtn.SizeMode = System.Windows.Forms.PictureBoxSizeMode.Zoom;
             this.cutBtn.TabIndex = 9;
             this.cutBtn.TabStop = false;
-            this.cutBtn.Click += new System.EventHandler(this.pictureBox2_Click_2);
+            this.cutBtn.Click += new System.EventHandler(this.cutBtn_Click);
             // 
             // ChatForm
             // 

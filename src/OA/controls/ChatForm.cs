@@ -578,7 +578,7 @@ namespace IMClient.OA.controls
             emailForm.Show();
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void dmButton2_Click(object sender, EventArgs e)
         {
             if (textarea.TextLength == 0) return;
 
@@ -1063,7 +1063,7 @@ namespace IMClient.OA.controls
             contextMenu.Show(dmButton3, show);
         }
 
-        private void pictureBox2_Click_2(object sender, EventArgs e)
+        private void cutBtn_Click(object sender, EventArgs e)
         {
             Main.StartCapture();
         }

@@ -217,7 +217,7 @@ namespace IMClient.OA.controls
             this.fontColor.SizeMode = System.Windows.Forms.PictureBoxSizeMode.Zoom;
             this.fontColor.TabIndex = 5;
             this.fontColor.TabStop = false;
-            this.fontColor.Click += new System.EventHandler(this.fontColor_Click_1);
+            this.fontColor.Click += new System.EventHandler(this.fontColor_Click);
             // 
             // fontUnderline
             // 

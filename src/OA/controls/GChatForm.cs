@@ -613,7 +613,7 @@ namespace IMClient.OA.controls
             }
         }
 
-        private void fontColor_Click_1(object sender, EventArgs e)
+        private void fontColor_Click(object sender, EventArgs e)
         {
             DialogResult colorResult = colorDialog.ShowDialog();
             if (colorResult == DialogResult.OK)
@@ -860,7 +860,7 @@ namespace IMClient.OA.controls
             }
         }
 
-        private void ChatForm_HandleDestroyed(object sender, EventArgs e)
+        private void GChatForm_HandleDestroyed(object sender, EventArgs e)
         {
             mp3SoundCapture.Stop();
         }
