@@ -126,7 +126,7 @@ namespace IMClient.OA.controls
             // 下载
             if (!File.Exists(recordSoundFileFolder + attachName))
             {
-                System.Threading.Thread tmp = new System.Threading.Thread(() =>
+                System.Threading.Thread thread = new System.Threading.Thread(() =>
                 {
                     HttpClient httpClient = new HttpClient(Main.address
                         + "/attachmentController/downFile.action?id=" + sid,
@@ -134,7 +134,7 @@ namespace IMClient.OA.controls
                     httpClient.SaveAsFile(recordSoundFileFolder + attachName);
                     ShowPic(sid, attachName);
                 });
-                tmp.Start();
+                thread.Start();
             }
             else
             {
@@ -279,8 +279,7 @@ namespace IMClient.OA.controls
                 StringBuilder sb = new StringBuilder();
                 StringBuilder sbText = new StringBuilder();
                 StringBuilder sbClone = new StringBuilder();
-                Guid g = Guid.NewGuid();
-                string guid = g.ToString();
+                string guid = Guid.NewGuid().ToString();
                 //解析图片
                 for (int i = 0, l = textarea.TextLength; i < l; ++i)
                 {
@@ -318,20 +317,20 @@ namespace IMClient.OA.controls
                 if (imageList.Count != 0)
                 {
                     // 启动一个线程上传完所有图片后发送消息
-                    System.Threading.Thread tmp = new System.Threading.Thread(() =>
+                    System.Threading.Thread thread = new System.Threading.Thread(() =>
                     {
                         try
                         {
                             foreach (string imgId in imageList)
                             {
                                 FileUpload fileUpload = new FileUpload();
-                                string resS = fileUpload.Upload_Request(Main.address
+                                string response = fileUpload.Upload_Request(Main.address
                                     + "/messageAttachServlet/upload.action", recordSoundFileFolder + imgId + ".jpg", imgId + ".jpg");
-                                JObject resJ = (JObject)JsonConvert.DeserializeObject(resS);
-                                sbClone.Replace("[#IMG:" + imgId + "]", "[#IMG:" + resJ["attachName"] + ":" + resJ["sid"] + "]");
+                                JObject data = (JObject)JsonConvert.DeserializeObject(response);
+                                sbClone.Replace("[#IMG:" + imgId + "]", "[#IMG:" + data["attachName"] + ":" + data["sid"] + "]");
                                 //把文件复制到缓存
                                 System.IO.File.Copy(recordSoundFileFolder
-                                   + imgId + ".jpg", recordSoundFileFolder + resJ["attachName"]);
+                                   + imgId + ".jpg", recordSoundFileFolder + data["attachName"]);
                                 System.IO.File.Delete(recordSoundFileFolder + imgId + ".jpg");
                             }
                             msgClone.c = sbClone.ToString();
@@ -342,7 +341,7 @@ namespace IMClient.OA.controls
                             MessageBox.Show("发送图片错误：" + ex.Message);
                         }
                     });
-                    tmp.Start();
+                    thread.Start();
                 }
                 else
                 {
@@ -435,12 +434,12 @@ namespace IMClient.OA.controls
             {
                 List<MessageModel> gmsgs = Mainframe.gmessages[groupId];
                 JObject userInfo = null;
-                foreach (MessageModel _msg in gmsgs)
+                foreach (MessageModel msg in gmsgs)
                 {
-                    userInfo = Mainframe.personInfo[_msg.from];
+                    userInfo = Mainframe.personInfo[msg.from];
                     browser.Document.InvokeScript("renderCommingMsg", new object[] {
-                        receivedMsgContentFilter(_msg),
-                        System.Net.WebUtility.HtmlEncode(userInfo["userName"] + "")+"&nbsp;"+ System.Net.WebUtility.HtmlEncode(_msg.time)+"&nbsp;来自&nbsp;" + getDevice(_msg.dvc)
+                        receivedMsgContentFilter(msg),
+                        System.Net.WebUtility.HtmlEncode(userInfo["userName"] + "")+"&nbsp;"+ System.Net.WebUtility.HtmlEncode(msg.time)+"&nbsp;来自&nbsp;" + getDevice(msg.dvc)
                     });
                 }
                 Mainframe.gmessages.Remove(groupId);
@@ -579,7 +578,7 @@ namespace IMClient.OA.controls
             base.WndProc(ref m);
             if (m.Msg == WM_NCHITTEST)
             {
-                Point mpoint = new Point((short)((int)m.LParam & 0xffff), (short)((int)m.LParam >> 0x10 & 0xffff));
+                Point mpoint = new Point((short)((int)m.LParam & 0xffff), (short)((int)m.LParam >> 16 & 0xffff));
                 mpoint = this.PointToClient(mpoint);
                 if (WindowState != FormWindowState.Maximized)
                 {
@@ -732,13 +731,12 @@ namespace IMClient.OA.controls
             try
             {
                 mp3SoundCapture.Stop();
-                Guid g = Guid.NewGuid();
-                string guid = g.ToString();
+                string guid = Guid.NewGuid().ToString();
                 browser.Document.InvokeScript("renderMyMsg", new object[] { "<div id='pgdiv" + guid + "'>发送语音：<span class='fup' id='pg" + guid + "'>0%</span></div>", "" });
 
                 // 上传录音文件
 
-                System.Threading.Thread tmpThread = new System.Threading.Thread(() =>
+                System.Threading.Thread thread = new System.Threading.Thread(() =>
                 {
                     try
                     {
@@ -756,7 +754,7 @@ namespace IMClient.OA.controls
                         ChangeFileUploadProgress(guid, "发送失败");
                     }
                 });
-                tmpThread.Start();
+                thread.Start();
             }
             catch (Exception e)
             {
@@ -872,13 +870,12 @@ namespace IMClient.OA.controls
             {
                 string[] saveName = openFileDialog.FileName.Split('\\');
                 FileInfo fileInfo = new FileInfo(openFileDialog.FileName);
-                Guid g = Guid.NewGuid();
-                string guid = g.ToString();
+                string guid = Guid.NewGuid().ToString();
                 browser.Document.InvokeScript("renderMyMsg", new object[] { "文件：[" + saveName[saveName.Length - 1]
                     + "]&nbsp;&nbsp;大小：" +  FileUtility.CountSize(fileInfo.Length)
                     +"&nbsp;&nbsp;进度：<span class='fup' id='pg"+guid+"'>0%</span>", "" });
                 // 上传文件
-                System.Threading.Thread tmpThread = new System.Threading.Thread(() =>
+                System.Threading.Thread thread = new System.Threading.Thread(() =>
                 {
                     try
                     {
@@ -889,14 +886,14 @@ namespace IMClient.OA.controls
                         fileUpload.Params.Add("length", FileUtility.CountSize(fileInfo.Length));
                         fileUpload.UploadFinishEvent += new EventHandler<UploadFinishEventArgs>(fileUpload_UploadFinishEvent);
                         fileUpload.Upload_Request(Main.address + "/messageAttachServlet/upload.action",
-                        openFileDialog.FileName, saveName[saveName.Length - 1].ToString());
+                        openFileDialog.FileName, saveName[saveName.Length - 1]);
                     }
                     catch (Exception)
                     {
                         ChangeFileUploadProgress(guid, "发送失败");
                     }
                 });
-                tmpThread.Start();
+                thread.Start();
             }
         }
 
