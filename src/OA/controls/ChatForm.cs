@@ -156,7 +156,7 @@ namespace IMClient.OA.controls
                 return;
             }
 
-            userUuid = (userInfoItem["uuid"]).ToString();
+            userUuid = userInfoItem["uuid"].ToString();
             photoId = userInfoItem["photoId"];
             label1.Text = "与 " + userName + " 对话中";
             this.Text = "与 " + userName + " 对话中";
@@ -260,8 +260,8 @@ namespace IMClient.OA.controls
                 JObject receive = Mainframe.personInfo[userId];
                 JObject sender1 = Mainframe.personInfo[Main.userId];
 
-                browser.Document.InvokeScript("setMyAvatar", new object[] { "../images/avatar" + (sender1)["sex"] + ".png" });
-                browser.Document.InvokeScript("setOtherAvatar", new object[] { "../images/avatar" + (receive)["sex"] + ".png" });
+                browser.Document.InvokeScript("setMyAvatar", new object[] { "../images/avatar" + sender1["sex"] + ".png" });
+                browser.Document.InvokeScript("setOtherAvatar", new object[] { "../images/avatar" + receive["sex"] + ".png" });
                 RenderMsg();
                 
             }
@@ -273,11 +273,11 @@ namespace IMClient.OA.controls
         private void extBrowser_DocumentCompleted(object sender, WebBrowserDocumentCompletedEventArgs e)
         {
             JObject receive = Mainframe.personInfo[userId];
-            extBrowser.Document.GetElementById("userName").InnerText = ((receive)["userName"].ToString());
+            extBrowser.Document.GetElementById("userName").InnerText = receive["userName"].ToString();
             JObject deptInfoItem = null;
             try
             {
-                deptInfoItem = Mainframe.deptInfo[((receive)["deptId"]).ToString()];
+                deptInfoItem = Mainframe.deptInfo[receive["deptId"].ToString()];
             }
             catch (Exception ex)
             {
@@ -286,15 +286,15 @@ namespace IMClient.OA.controls
             JObject roleInfoItem = null;
             try
             {
-                roleInfoItem = Mainframe.roleInfo[((receive)["roleId"]).ToString()];
+                roleInfoItem = Mainframe.roleInfo[receive["roleId"].ToString()];
             }
             catch (Exception ex)
             {
             }
             if (deptInfoItem != null)
-                extBrowser.Document.GetElementById("deptName").InnerText = ((deptInfoItem)["deptName"].ToString());
+                extBrowser.Document.GetElementById("deptName").InnerText = deptInfoItem["deptName"].ToString();
             if (roleInfoItem != null)
-                extBrowser.Document.GetElementById("roleName").InnerText = ((roleInfoItem)["roleName"]).ToString();
+                extBrowser.Document.GetElementById("roleName").InnerText = roleInfoItem["roleName"].ToString();
 
             extBrowser.Document.GetElementById("mobilNo").InnerText = receive["mobilNo"] + "";
             extBrowser.Document.GetElementById("telNoDept").InnerText = receive["telNoDept"] + "";
@@ -337,7 +337,7 @@ namespace IMClient.OA.controls
 
         private void textarea_KeyDown(object sender, KeyEventArgs e)
         {
-            String enter = IMClient.OA.tools.SysProps.get("enter");
+            String enter = SysProps.get("enter");
 
             if ("1".Equals(enter))
             {
@@ -529,8 +529,8 @@ namespace IMClient.OA.controls
                                   foreach (string inGuid in imageList)
                                   {
                                       FileUpload fileUpload = new FileUpload();
-                                      String rspson = fileUpload.Upload_Request(Main.address + @"/messageAttachServlet/upload.action", recordSoundFileFolder + inGuid + ".jpg", inGuid + ".jpg");
-                                      JObject o = (JObject)JsonConvert.DeserializeObject(rspson);
+                                      String response = fileUpload.Upload_Request(Main.address + @"/messageAttachServlet/upload.action", recordSoundFileFolder + inGuid + ".jpg", inGuid + ".jpg");
+                                      JObject o = (JObject)JsonConvert.DeserializeObject(response);
                                       sbClone.Replace("[#IMG:" + inGuid + "]", "[#IMG:" + o["attachName"] + ":" + o["sid"] + "]");
                                       File.Copy(recordSoundFileFolder + inGuid + ".jpg", recordSoundFileFolder + o["attachName"]);
                                       File.Delete(recordSoundFileFolder + inGuid + ".jpg");
@@ -890,7 +890,7 @@ namespace IMClient.OA.controls
 
         private void voiceUpload_UploadEvent(object sender, UploadEventArgs args)
         {
-            String prog = (Math.Round((double)args.BytesSend / (double)args.BytesTotal, 2) * 100) + "";
+            String prog = (Math.Round((double)args.BytesSend / args.BytesTotal, 2) * 100) + "";
             String id = args.Params["id"];
             if (args.BytesSend % (4096 * 10) == 0)
             {
@@ -903,7 +903,7 @@ namespace IMClient.OA.controls
             String id = args.Params["id"];
             String sec = args.Params["sec"];
             JObject o = (JObject)JsonConvert.DeserializeObject(args.Result);
-            ChangeVoice(id, sec, (o["attachName"]) + "");
+            ChangeVoice(id, sec, o["attachName"] + "");
             Mainframe.sendMsg(new MessageModel { c = "[#VOICE:" + o["attachName"] + ":" + sec + ":" + o["sid"] + "]", to = userId, fs = fs, ff = ff, t = "2" });
             File.Copy(recordSoundFile, recordSoundFileFolder + o["attachName"]);
 
@@ -974,7 +974,7 @@ namespace IMClient.OA.controls
 
         private void fileUpload_UploadEvent(object sender, UploadEventArgs args)
         {
-            String prog = (Math.Round((double)args.BytesSend / (double)args.BytesTotal, 2) * 100) + "";
+            String prog = (Math.Round((double)args.BytesSend / args.BytesTotal, 2) * 100) + "";
             String id = args.Params["id"];
             if (args.BytesSend % (4096 * 10) == 0)
             {
