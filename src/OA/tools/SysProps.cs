@@ -60,10 +60,10 @@ namespace IMClient.OA.tools
             // CreateSubKey opens the key if it already exists, so calling it on each read does not
             // fail and ensures the open below finds the key.
             softRegistryKey.CreateSubKey("JALRIREX").Close();
-            Microsoft.Win32.RegistryKey softColorRegistryKey = softRegistryKey.OpenSubKey("JALRIREX", true);
+            Microsoft.Win32.RegistryKey appRegistryKey = softRegistryKey.OpenSubKey("JALRIREX", true);
             // A missing value yields the default "", never null, so ToString cannot fail here.
-            registData = softColorRegistryKey.GetValue(name, "").ToString();
-            softColorRegistryKey.Close();
+            registData = appRegistryKey.GetValue(name, "").ToString();
+            appRegistryKey.Close();
             softRegistryKey.Close();
             return registData;
 
@@ -74,9 +74,9 @@ namespace IMClient.OA.tools
         {
             Microsoft.Win32.RegistryKey HKCU = Microsoft.Win32.Registry.CurrentUser;
             Microsoft.Win32.RegistryKey softRegistryKey = HKCU.OpenSubKey("SOFTWARE", true);
-            Microsoft.Win32.RegistryKey temp = softRegistryKey.CreateSubKey("JALRIREX");
-            temp.SetValue(name, tovalue);
-            temp.Close();
+            Microsoft.Win32.RegistryKey appRegistryKey = softRegistryKey.CreateSubKey("JALRIREX");
+            appRegistryKey.SetValue(name, tovalue);
+            appRegistryKey.Close();
             softRegistryKey.Close();
 
         }
